@@ -141,12 +141,10 @@ namespace HSRBaseChimerasLIB
             {
                 var terminalNode = ScriptableObject.CreateInstance<TerminalNode>();
                 terminalNode.clearPreviousText = true;
-                string description = "The awoo championship has started! Pick your fighter! Or... find your fighter? It seems that lots of them have run away!";
+                string description = "The awoo championship has started! Pick your fighter! Or... find your fighter? It seems that lots of them have run away! ";
                 switch (item.itemName)
                 {
                     case "Cyrup":
-                        // The description has no trailing space, so the two sentences are joined
-                        // with no gap between them.
                         terminalNode.displayText = description + "Her fur is so soft and cute! A cute fighter!";
                         break;
                     case "lostmera":

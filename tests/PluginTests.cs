@@ -35,7 +35,7 @@ public class PluginTests : IDisposable
         Assert.Equal(24, Items.scrapItems.Count);
         Assert.All(Items.scrapItems, scrap => Assert.Equal((15, LevelTypes.All, 2900, true),
             (scrap.rarity, scrap.levels, scrap.item.spawnPrefab.GetComponentsInChildren<MeshRenderer>()[0].materials[0].renderQueue, NetworkPrefabs.Prefabs.Contains(scrap.item.spawnPrefab))));
-        const string description = "The awoo championship has started! Pick your fighter! Or... find your fighter? It seems that lots of them have run away!";
+        const string description = "The awoo championship has started! Pick your fighter! Or... find your fighter? It seems that lots of them have run away! ";
         Assert.Equal(new[] { ("Cyrup", description + "Her fur is so soft and cute! A cute fighter!"), ("lostmera", description + "I think she got lost, poor thing...") },
             Items.shopItems.Select(shop => (shop.item.itemName, shop.itemInfo.displayText)));
         Assert.All(Items.shopItems, shop => Assert.InRange(shop.price, 100, 149));
