@@ -1,7 +1,11 @@
 // Stand-in for the BepInEx mod loader: the plug-in attribute, and the base class that gives a
-// plug-in its config file (BepInEx/config/<GUID>.cfg under the current folder) and its logger.
+// plug-in its logger and its config file (BepInEx/config/<GUID>.cfg under the current folder),
+// which keeps the values the file holds and writes each bound entry back with its description.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using BepInEx.Configuration;
 using UnityEngine;
@@ -50,12 +54,38 @@ namespace BepInEx.Configuration
     public class ConfigEntry<T>
     {
         public T Value;
+
+        public override string ToString() => Convert.ToString(Value, CultureInfo.InvariantCulture);
     }
 
     public class ConfigFile
     {
-        public ConfigFile(string path) { }
+        private readonly string path;
+        private readonly Dictionary<(string section, string key), string> stored = new();
+        private readonly Dictionary<(string section, string key), (string description, object entry)> bound = new();
 
-        public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description) => new ConfigEntry<T> { Value = defaultValue };
+        public ConfigFile(string path)
+        {
+            this.path = path;
+            string section = "";
+            foreach (string line in File.Exists(path) ? File.ReadAllLines(path) : new string[0])
+            {
+                string[] pair = line.Split('=', 2);
+                if (line.StartsWith("["))
+                    section = line.Trim().Trim('[', ']');
+                else if (pair.Length == 2 && !line.StartsWith("#"))
+                    stored[(section, pair[0].Trim())] = pair[1].Trim();
+            }
+        }
+
+        public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
+        {
+            if (!bound.ContainsKey((section, key)))
+                bound[(section, key)] = (description, new ConfigEntry<T> { Value = stored.TryGetValue((section, key), out string text) ? (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture) : defaultValue });
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllLines(path, bound.GroupBy(entry => entry.Key.section).SelectMany(group => group.SelectMany(entry =>
+                entry.Value.description.Split('\n').Select(line => "## " + line).Append($"{entry.Key.key} = {entry.Value.entry}").Append("")).Prepend($"[{group.Key}]")));
+            return (ConfigEntry<T>)bound[(section, key)].entry;
+        }
     }
 }

@@ -56,6 +56,20 @@ public class PluginTests : IDisposable
     }
 
     [Fact]
+    public void EditedRaritiesInTheConfigFileAreRegisteredAndKept()
+    {
+        string configPath = Path.Combine("BepInEx", "config", "LorroFen.HSRBaseChimerasLIB.cfg");
+        Directory.CreateDirectory(Path.GetDirectoryName(configPath));
+        File.WriteAllText(configPath, "[Chimeras rarity]\nCyrup = 40\nlostmera = 0\n");
+
+        StartPlugin();
+
+        Assert.Equal(new[] { ("Cyrup", 40), ("lostmera", 0) }, Items.scrapItems.Where(scrap => scrap.rarity != 15).Select(scrap => (scrap.item.itemName, scrap.rarity)));
+        Assert.Equal(22, Items.scrapItems.Count(scrap => scrap.rarity == 15));
+        Assert.Contains("\nCyrup = 40\n", File.ReadAllText(configPath));
+    }
+
+    [Fact]
     public void RemovePostProcessingMovesOnlyOpaqueQueuesTo2900()
     {
         Material[] materials = new[] { 2000, 2999, 3000, 4000 }.Select(queue => new Material { renderQueue = queue }).ToArray();
