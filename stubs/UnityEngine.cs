@@ -52,8 +52,8 @@ namespace UnityEngine
             if (!File.Exists(path))
                 return null;
             var bundle = new AssetBundle();
-            foreach (string line in File.ReadAllLines(path))
-                bundle.assets[line.Split('|')[0]] = line.Split('|');
+            foreach (string[] fields in File.ReadAllLines(path).Select(line => line.Split('|')))
+                bundle.assets[fields[0]] = fields;
             return bundle;
         }
 
