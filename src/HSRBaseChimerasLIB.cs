@@ -151,10 +151,10 @@ namespace HSRBaseChimerasLIB
                         terminalNode.displayText = description + "I think she got lost, poor thing...";
                         break;
                 }
-                // Random.Range with ints excludes the upper bound, so the price is 100 to 149,
-                // picked once per game launch on each machine; FloorToInt leaves the value
-                // unchanged.
-                Items.RegisterShopItem(item, null, null, terminalNode, Mathf.FloorToInt((float)UnityEngine.Random.Range(100, 150)));
+                // Next with ints excludes the upper bound, so the price is 100 to 149, seeded by
+                // the item's name so that every machine picks the same one; FloorToInt leaves the
+                // value unchanged.
+                Items.RegisterShopItem(item, null, null, terminalNode, Mathf.FloorToInt((float)new System.Random(item.itemName.Sum(c => c)).Next(100, 150)));
             }
 
         }

@@ -86,11 +86,4 @@ namespace UnityEngine
     {
         public static int FloorToInt(float f) => (int)Math.Floor(f);
     }
-
-    public static class Random
-    {
-        private static readonly System.Random random = new();
-
-        public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
-    }
 }

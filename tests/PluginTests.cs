@@ -39,6 +39,10 @@ public class PluginTests : IDisposable
         Assert.Equal(new[] { ("Cyrup", description + "Her fur is so soft and cute! A cute fighter!"), ("lostmera", description + "I think she got lost, poor thing...") },
             Items.shopItems.Select(shop => (shop.item.itemName, shop.itemInfo.displayText)));
         Assert.All(Items.shopItems, shop => Assert.InRange(shop.price, 100, 149));
+        int[] prices = Items.shopItems.Select(shop => shop.price).ToArray();
+        Items.shopItems.Clear();
+        StartPlugin(); // as on another player's machine: the same prices
+        Assert.Equal(prices, Items.shopItems.Select(shop => shop.price));
     }
 
     [Fact]
