@@ -152,9 +152,8 @@ namespace HSRBaseChimerasLIB
                         break;
                 }
                 // Next with ints excludes the upper bound, so the price is 100 to 149, seeded by
-                // the item's name so that every machine picks the same one; FloorToInt leaves the
-                // value unchanged.
-                Items.RegisterShopItem(item, null, null, terminalNode, Mathf.FloorToInt((float)new System.Random(item.itemName.Sum(c => c)).Next(100, 150)));
+                // the item's name so that every machine picks the same one.
+                Items.RegisterShopItem(item, null, null, terminalNode, new System.Random(item.itemName.Sum(c => c)).Next(100, 150));
             }
 
         }

@@ -81,9 +81,4 @@ namespace UnityEngine
     {
         public static void LogError(object message) => Console.Error.WriteLine(message);
     }
-
-    public static class Mathf
-    {
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-    }
 }
