@@ -182,7 +182,7 @@ namespace HSRBaseChimerasLIB
                 {
                     ItemRarity[item] = config.BindSyncedEntry("Chimeras rarity", item.itemName ?? "", 15, $"Changing rarity value for: {item.itemName}.\n\nEnter your desired value.\n\nYou can check the names of the chimeras on my thunderstore wiki page.");
                     continue;
-                };
+                }
                 switch (item.itemName)
                 {
                     case "Cyrup":
